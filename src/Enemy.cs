@@ -89,6 +89,8 @@ public class Enemy : HostedEntity {
 			
 		}
 		lastPosition = transform.position;
+		aiFollow = GetComponent<AIFollow>();
+		rvoController = GetComponent<RVOController>();
 		CheckIfHost();
 	}
 	

@@ -1,3 +1,4 @@
+using Badumna;
 using System;
 using UnityEngine;
 using Badumna.Autoreplication;

@@ -1,3 +1,4 @@
+using Badumna;
 using Badumna.Autoreplication;
 using UnityEngine;
 using Badumna.Autoreplication.Serialization;

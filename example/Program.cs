@@ -1,0 +1,75 @@
+using System;
+using System.Globalization;
+using UnityEditor;
+using UnityEngine;
+
+/// <summary>
+/// The start: plays the game as the Unity Editor's Play button does, reading one command a line from
+/// standard input.
+/// </summary>
+public static class Program
+{
+	public static void Main()
+	{
+		Scenes.Register();
+		Play.Start(Scenes.Title);
+		string line;
+		while ((line = Console.ReadLine()) != null && Run(line.Trim()))
+		{
+		}
+		Play.Quit();
+	}
+
+	static bool Run(string line)
+	{
+		string[] words = line.Split(' ', 2);
+		string argument = words.Length > 1 ? words[1] : string.Empty;
+		switch (words[0])
+		{
+			case "":
+				break;
+			case "wait":
+				Play.Wait(float.Parse(argument, CultureInfo.InvariantCulture));
+				break;
+			case "click":
+				Play.Click(argument);
+				break;
+			case "type":
+				Play.Type(argument);
+				break;
+			case "key":
+				Play.Key(Key(argument));
+				break;
+			case "hold":
+				Play.Hold(Key(argument));
+				break;
+			case "release":
+				Play.Release(Key(argument));
+				break;
+			case "look":
+				string[] delta = argument.Split(' ');
+				Play.Look(float.Parse(delta[0], CultureInfo.InvariantCulture), float.Parse(delta[1], CultureInfo.InvariantCulture));
+				break;
+			case "screen":
+				foreach (string control in Play.Screen)
+				{
+					Console.WriteLine(control);
+				}
+				break;
+			case "scene":
+				Console.Write(Scenes.Describe());
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("Unknown command: " + line);
+				break;
+		}
+		return true;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+}

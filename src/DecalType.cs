@@ -1,0 +1,5 @@
+public enum DecalType
+{
+	BulletHole,
+	GlowHole
+}

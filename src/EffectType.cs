@@ -1,0 +1,6 @@
+public enum EffectType
+{
+	Explosion,
+	Fire,
+	Blood
+}

@@ -1,0 +1,6 @@
+public enum ExplosionSmokeType
+{
+	Smokey,
+	Firey,
+	Purple
+}

@@ -1,0 +1,11 @@
+public enum GameState
+{
+	Lobby,
+	CreateMatch,
+	CreatingMatch,
+	FindingMatch,
+	JoiningMatch,
+	JoinedMatch,
+	Loading,
+	Spectator
+}
