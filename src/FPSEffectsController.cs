@@ -14,24 +14,6 @@ public class FPSEffectsController : MonoBehaviour {
 		SimpleMath.SetupLookupTables();
 	}
 	
-	// Update is called once per frame
-	void Update () {
-
-		if(Input.GetKeyDown(KeyCode.F1))
-		{
-			// Toggles between normal speed and one-tenth slow motion; any scale at or below 0.5
-			// returns to 1.
-			if(Time.timeScale > 0.5f)
-			{
-				Time.timeScale = 0.1f;
-			}
-			else
-			{
-				Time.timeScale = 1f;
-			}
-		}
-		
-	}
 
 	public static void RushParticles(bool on)
 	{

@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEditor;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,6 +17,48 @@ public abstract class GameTest
 	{
 		Scenes.Register();
 		Play.Start(Scenes.Title);
+	}
+
+	/// <summary>
+	/// Plays the current level as the Editor plays a scene; returns the local hero.
+	/// </summary>
+	protected static Hero StartLevel()
+	{
+		Play.Start(LevelSelectionController.GetCurrentLevelName);
+		Play.Frame();
+		return Player.localPlayer.hero;
+	}
+
+	protected static T[] Enemies<T>() where T : Enemy
+	{
+		return WaveController.Instance.enemies.OfType<T>().ToArray();
+	}
+
+	/// <summary>
+	/// Switches the wave's enemies off, so that they neither move nor die (and no wave follows).
+	/// </summary>
+	protected static void FreezeEnemies()
+	{
+		foreach (Enemy enemy in WaveController.Instance.enemies)
+		{
+			enemy.gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Puts an enemy there and switches its script and path following off, so it stays put.
+	/// </summary>
+	protected static T Hold<T>(T enemy, Vector3 position) where T : Enemy
+	{
+		enemy.gameObject.SetActive(true);
+		enemy.transform.position = position;
+		enemy.enabled = false;
+		AIFollow follow = enemy.GetComponent<AIFollow>();
+		if (follow != null)
+		{
+			follow.enabled = false;
+		}
+		return enemy;
 	}
 
 	/// <summary>
