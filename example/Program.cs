@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.Threading;
 using UnityEditor;
 using UnityEngine;
 
@@ -9,8 +11,18 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
+	static readonly Stopwatch clock = Stopwatch.StartNew();
+	static double nextFrame;
+
 	public static void Main()
 	{
+		// As in the Editor a frame takes its 1/60 s of real time, so that copies of the game meet
+		// over the network in step.
+		Play.BeforeFrame = () =>
+		{
+			nextFrame = Math.Max(nextFrame + 1.0 / 60, clock.Elapsed.TotalSeconds);
+			Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, nextFrame - clock.Elapsed.TotalSeconds)));
+		};
 		Scenes.Register();
 		Play.Start(Scenes.Title);
 		string line;

@@ -31,17 +31,28 @@ namespace UnityEditor
 
 		public static void Frame()
 		{
+			if (BeforeFrame != null)
+			{
+				BeforeFrame();
+			}
 			Input.NextFrame();
 			Engine.Frame();
 		}
 
+		/// <summary>Runs frames until that much game time has passed (at least one frame).</summary>
 		public static void Wait(float seconds)
 		{
-			for (int frames = Mathf.RoundToInt(seconds / Time.FrameSeconds); frames > 0; frames--)
+			float end = Time.time + seconds - Time.FrameSeconds * 0.01f;
+			do
 			{
 				Frame();
 			}
+			while (Time.time < end && Time.timeScale > 0f);
 		}
+
+		/// <summary>Calls back before each frame, e.g. so that the host can keep the frames in step
+		/// with the clock as the Editor does.</summary>
+		public static Action BeforeFrame;
 
 		/// <summary>In the next GUI pass the button (or toggle) with this text is clicked.</summary>
 		public static void Click(string text) { GUI.pendingClick = text; }
