@@ -161,6 +161,7 @@ public class Matchmaking: MonoBehaviour
         currentMatch.MemberAdded += controller.AddMember;
         currentMatch.MemberAdded += AddMember;
         currentMatch.MemberRemoved += controller.RemoveMember;
+        controller.OnStateChanged += StateChangedHandler;
     }
     
     public IEnumerator JoinMatch(MatchmakingResult matchToJoin)
@@ -184,6 +185,7 @@ public class Matchmaking: MonoBehaviour
         currentMatch.MemberAdded += controller.AddMember;
         currentMatch.MemberAdded += AddMember;
         currentMatch.MemberRemoved += controller.RemoveMember;
+        controller.OnStateChanged += StateChangedHandler;
     }
 
     public void FindMatch()
@@ -240,6 +242,8 @@ public class Matchmaking: MonoBehaviour
 		if (this.state == GameState.Spectator)
 		{
 			HandleMatchStart();
+			// HandleMatchStart moves on to Loading; a spectator stays one, so the label shows.
+			this.state = state;
 		}
 	}
 
@@ -375,8 +379,7 @@ public class Matchmaking: MonoBehaviour
 			// The new id makes the next title differ from the one being left, so peers can tell
 			// them apart.
 			currentMatchID++;
-			string nameOfMatch  =  LevelSelectionController.GetCurrentLevelName + "^" + currentMatchID + "^" + instance.matchName ;
-			instance.StartCoroutine(instance.CreateMatch(nameOfMatch));
+			instance.StartCoroutine(instance.CreateMatch(instance.matchName));
 		
 		}
 		else

@@ -24,15 +24,6 @@ public class CustomTypesTests : OnlineTest
 		}
 	}
 
-	INetworkFacade ClientWithCustomTypes(string name)
-	{
-		INetworkFacade client = Client(name);
-		Network.Badumna = client;
-		CustomTypes.RegisterTypes();
-		Network.Badumna = null;
-		return client;
-	}
-
 	[Fact]
 	public void TheGamesTypesCrossTheWireIntactAndUnregisteredOnesAreRefused()
 	{

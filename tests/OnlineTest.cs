@@ -97,14 +97,40 @@ public abstract class OnlineTest : GameTest, IDisposable
 	}
 
 	/// <summary>
-	/// A match created by another peer, once it hosts it.
+	/// Another peer with the game's types registered, as Network.LogIntoBadumna registers them.
 	/// </summary>
-	protected Match<MatchController> Create(INetworkFacade client, string player, string title, int slots)
+	protected INetworkFacade ClientWithCustomTypes(string name)
+	{
+		INetworkFacade client = Client(name), game = Network.Badumna;
+		Network.Badumna = client;
+		CustomTypes.RegisterTypes();
+		Network.Badumna = game;
+		return client;
+	}
+
+	static CreateReplica Copies(List<Copy> replicas)
+	{
+		return (m, s, t) =>
+		{
+			if (replicas == null)
+			{
+				return null;
+			}
+			Copy copy = new Copy((EntityType)t);
+			replicas.Add(copy);
+			return copy;
+		};
+	}
+
+	/// <summary>
+	/// A match created by another peer, once it hosts it; its replicas are Copies kept in the list.
+	/// </summary>
+	protected Match<MatchController> Create(INetworkFacade client, string player, string title, int slots, List<Copy> replicas = null)
 	{
 		MatchmakingCriteria criteria = new MatchmakingCriteria();
 		criteria.MatchName = title;
 		bool hosting = false;
-		Match<MatchController> match = client.Match.CreateMatch(new MatchController(), criteria, slots, player, (m, s, t) => null, (m, s, r) => { });
+		Match<MatchController> match = client.Match.CreateMatch(new MatchController(), criteria, slots, player, Copies(replicas), (m, s, r) => replicas.Remove((Copy)r));
 		match.StateChanged += (m, e) => hosting = e.Status == MatchStatus.JoinedAsHost;
 		match.MemberAdded += match.Controller.AddMember;
 		Until(() => hosting);
@@ -119,9 +145,9 @@ public abstract class OnlineTest : GameTest, IDisposable
 		return found.Results.Single(r => r.Criteria.MatchName == title);
 	}
 
-	protected static Match<MatchController> Join(INetworkFacade client, MatchmakingResult result, string player)
+	protected static Match<MatchController> Join(INetworkFacade client, MatchmakingResult result, string player, List<Copy> replicas = null)
 	{
-		Match<MatchController> match = client.Match.JoinMatch(new MatchController(), result, player, (m, s, t) => null, (m, s, r) => { });
+		Match<MatchController> match = client.Match.JoinMatch(new MatchController(), result, player, Copies(replicas), (m, s, r) => replicas.Remove((Copy)r));
 		match.MemberAdded += match.Controller.AddMember;
 		return match;
 	}
@@ -130,4 +156,34 @@ public abstract class OnlineTest : GameTest, IDisposable
 	{
 		return controller.Members.Select(m => m.Name).OrderBy(n => n).ToArray();
 	}
+}
+
+/// <summary>
+/// Another peer's copy of one of the game's entities: it holds the replicated values and records the
+/// remote calls it gets.
+/// </summary>
+public class Copy
+{
+	public readonly EntityType Type;
+	public readonly List<string> Calls = new List<string>();
+
+	public Copy(EntityType type)
+	{
+		Type = type;
+	}
+
+	[Replicable] public string CharacterName { get; set; }
+	[Replicable] public Badumna.DataTypes.Vector3 Position { get; set; }
+	[Replicable] public float Orientation { get; set; }
+	[Replicable] public float LookTransform { get; set; }
+	[Replicable] public Guid GUID { get; set; }
+
+	[Replicable] public void SwitchWeapon(WeaponType weapon) { Calls.Add("SwitchWeapon " + weapon); }
+	[Replicable] public void FireWeapon() { Calls.Add("FireWeapon"); }
+	[Replicable] public void TakeDamageRPC(float damage, UnityEngine.Vector3 knockBack) { Calls.Add("TakeDamageRPC " + damage); }
+	[Replicable] public void SyncMonster(Guid hero, UnityEngine.Vector3 position) { Calls.Add("SyncMonster"); }
+	[Replicable] public void SyncMonster(Guid hero, int state, UnityEngine.Vector3 position) { Calls.Add("SyncMonster"); }
+	[Replicable] public void SyncMonster(Guid hero, int state, UnityEngine.Vector3 position, UnityEngine.Vector3 movePosition) { Calls.Add("SyncMonster"); }
+	[Replicable] public void AddMessage(string sender, string text) { Calls.Add(sender + ": " + text); }
+	[Replicable] public void JoinNextMatchWhenCreated() { Calls.Add("JoinNextMatchWhenCreated"); }
 }
