@@ -62,6 +62,24 @@ public abstract class GameTest
 	}
 
 	/// <summary>
+	/// An object with an Animation that has these clips, each a second long.
+	/// </summary>
+	protected static Animation Animated(string name, params string[] clips)
+	{
+		Animation animation = new GameObject(name).AddComponent<Animation>();
+		foreach (string clip in clips)
+		{
+			animation.AddClip(new AnimationClip { name = clip }, clip);
+		}
+		return animation;
+	}
+
+	protected static T[] All<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+	}
+
+	/// <summary>
 	/// A loopback port that nothing listens on.
 	/// </summary>
 	protected static int UnusedPort()

@@ -22,6 +22,9 @@ public class LevelTests : GameTest
 		Assert.True(hero.isLocal);
 		Assert.Contains(hero.transform.position, SpawnPositions(SpawnPoint.Types.Player));
 		Assert.Equal(new[] { hero }, HeroController.instance.heroes);
+		Assert.Equal(2, MapController.instance.playerSpawnPoints.Count);
+		Assert.Equal(3, MapController.instance.enemySpawnPoints.Count);
+		Assert.Single(MapController.instance.airEnemySpawnPoints);
 		Assert.Single(Enemies<Stinq>());
 		Assert.Single(Enemies<ShitOgre>());
 		Assert.Single(Enemies<CrapoDemon>());

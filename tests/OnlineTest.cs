@@ -180,6 +180,7 @@ public class Copy
 
 	[Replicable] public void SwitchWeapon(WeaponType weapon) { Calls.Add("SwitchWeapon " + weapon); }
 	[Replicable] public void FireWeapon() { Calls.Add("FireWeapon"); }
+	[Replicable] public void SetTarget(Badumna.DataTypes.Vector3 position) { Calls.Add("SetTarget"); }
 	[Replicable] public void TakeDamageRPC(float damage, UnityEngine.Vector3 knockBack) { Calls.Add("TakeDamageRPC " + damage); }
 	[Replicable] public void SyncMonster(Guid hero, UnityEngine.Vector3 position) { Calls.Add("SyncMonster"); }
 	[Replicable] public void SyncMonster(Guid hero, int state, UnityEngine.Vector3 position) { Calls.Add("SyncMonster"); }

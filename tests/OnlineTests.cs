@@ -47,6 +47,10 @@ public class OnlineTests : OnlineTest
 		LogIn("Alice");
 		Play.Click("Find a Game");
 		Until(() => Shows("[Label] No games in progress"));
+		Play.Click("Back");
+		Until(() => Shows("[Button] Create a Game"));
+		Play.Click("Find a Game");
+		Until(() => Shows("[Label] No games in progress"));
 		INetworkFacade bob = Client("Bob");
 		Match<MatchController> hosted = Create(bob, "Bob", level + "^0^Bob Game", 4);
 		Play.Click("Refresh");
@@ -122,5 +126,22 @@ public class OnlineTests : OnlineTest
 		Until(() => Shows("[Window] Network Info (N)"));
 		Assert.Contains("[Label] Is Host: True", Play.Screen);
 		Assert.Contains(Play.Screen, c => c.StartsWith("[Label] OutboundBytesPerSecond: ") && c != "[Label] OutboundBytesPerSecond: 0");
+	}
+
+	[Fact]
+	public void TheLoginWindowLogsInWithItsNameOnEnter()
+	{
+		Play.Wait(6);
+		Play.Click("Online Multiplayer");
+		Until(() => Network.Badumna != null);
+		LoginScreen login = GameManager.Manager.gameObject.AddComponent<LoginScreen>();
+		Until(() => Shows("[Window] Login"));
+		Assert.Contains("[TextField] " + login.UserName, Play.Screen);
+		Play.Key(KeyCode.Return);
+		Play.Wait(0.05f);
+		Assert.True(login.HaveLogin);
+		Assert.True(Network.Badumna.IsLoggedIn);
+		Assert.Equal(login.UserName, GameManager.PlayerName);
+		Assert.DoesNotContain("[Window] Login", Play.Screen);
 	}
 }

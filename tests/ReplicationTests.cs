@@ -75,6 +75,10 @@ public class ReplicationTests : OnlineTest
 		Play.Key(KeyCode.Mouse0);
 		Until(() => AlicesCopy(EntityType.Hero).Calls.Contains("FireWeapon"));
 		Assert.Equal(new[] { "SwitchWeapon RocketLauncher", "FireWeapon" }, AlicesCopy(EntityType.Hero).Calls);
+		alice.ChangeStinqTarget();
+		Until(() => AlicesCopy(EntityType.Hero).Calls.Contains("SetTarget"));
+		bobsMatch.CallMethodOnReplicas(bobsHero.SetTarget, new Badumna.DataTypes.Vector3(1, 2, 3));
+		Until(() => HeroController.instance.stinqTarget.position == new UnityEngine.Vector3(1, 2, 3));
 		bobsMatch.CallMethodOnReplicas(bobsHero.SwitchWeapon, WeaponType.RocketChainsawLauncher);
 		bobsMatch.CallMethodOnReplicas(bobsHero.FireWeapon);
 		Until(() => bob.currentWeapon.Type == WeaponType.RocketChainsawLauncher && bob.currentWeapon.reloadTimeLeft > 0);
