@@ -20,12 +20,6 @@ namespace UnityEngine
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 	}
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		internal Texture2D() { }
-	}
-
 	public class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
@@ -38,7 +32,7 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 	}
 
-	public class Material : Object, ICloneableAsset
+	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Texture texture;
@@ -72,8 +66,6 @@ namespace UnityEngine
 			Color c;
 			return colors.TryGetValue(propertyName, out c) ? c : Color.white;
 		}
-
-		Object ICloneableAsset.CloneAsset() { return new Material(this); }
 	}
 
 	public class Renderer : Component
@@ -83,7 +75,6 @@ namespace UnityEngine
 		Material instance;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; instance = null; } }
 
 		/// <summary>As in Unity, reading it gives this renderer its own copy of the shared material.</summary>
 		public Material material
@@ -104,16 +95,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
-
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public int pixelWidth { get { return Screen.width; } }
@@ -202,7 +189,6 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
 	}
 
 	public class AudioSource : Behaviour
@@ -260,7 +246,6 @@ namespace UnityEngine
 			source.Play();
 			Object.Destroy(go, clip.length);
 		}
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -294,7 +279,7 @@ namespace UnityEngine
 
 	/// <summary>Legacy animation: the states play in game time; Loop and PingPong keep playing, the
 	/// other wrap modes stop at the end of the clip.</summary>
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		[SerializeField] List<AnimationClip> m_Clips = new List<AnimationClip>();
 		[SerializeField] List<string> m_ClipNames = new List<string>();
@@ -333,8 +318,6 @@ namespace UnityEngine
 		{
 			get { return States.Find(s => s.name == name); }
 		}
-
-		public IEnumerator GetEnumerator() { return States.GetEnumerator(); }
 
 		public bool isPlaying { get { return States.Exists(s => s.enabled); } }
 		public bool IsPlaying(string name)
@@ -379,10 +362,8 @@ namespace UnityEngine
 
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 
 		/// <summary>Plays the clip at that weight beside the others; weight 0 stops it.</summary>
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
 		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
@@ -402,16 +383,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			foreach (AnimationState state in States)
-			{
-				state.enabled = false;
-				state.time = 0f;
-			}
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState state = this[name];
-			if (state != null)
 			{
 				state.enabled = false;
 				state.time = 0f;
@@ -459,7 +430,6 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 velocity;
 		public float energy;
-		public float startEnergy;
 		public float size;
 		public Color color;
 	}
@@ -474,25 +444,21 @@ namespace UnityEngine
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float minEnergy = 3f, maxEnergy = 3f;
 		public float minEmission = 50f, maxEmission = 50f;
-		public Vector3 worldVelocity;
 
-		public int particleCount { get { return live.Count; } }
 		public Particle[] particles { get { return live.ToArray(); } set { live = new List<Particle>(value); } }
 
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
 		{
-			live.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color });
+			live.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, color = color });
 		}
 
-		public void Emit(int count)
+		void Emit(int count)
 		{
 			for (int i = 0; i < count; i++)
 			{
-				Emit(transform.position, worldVelocity, Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white);
+				Emit(transform.position, Vector3.zero, Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white);
 			}
 		}
-
-		public void ClearParticles() { live.Clear(); }
 
 		internal override void EngineTick(float dt)
 		{
@@ -522,7 +488,5 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public float duration = 5f;
-		public bool loop;
 	}
 }

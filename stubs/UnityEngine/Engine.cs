@@ -156,11 +156,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool HasMessage(Behaviour b, string name)
-		{
-			return b is MonoBehaviour && FindMessage(b.GetType(), name, 0) != null;
-		}
-
 		/// <summary>Calls the script's method of that name if it has one; an exception is logged, as
 		/// Unity does, and the frame goes on.</summary>
 		internal static void Send(Behaviour b, string name, params object[] args)
@@ -447,11 +442,7 @@ namespace UnityEngine
 			{
 				throw new ArgumentException("The thing you want to instantiate is null.");
 			}
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				return ((ICloneableAsset)original).CloneAsset();
-			}
+			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<Component> sources = new List<Component>();
 			bool wasBuilding = buildingAsset;
@@ -570,10 +561,6 @@ namespace UnityEngine
 			{
 				return;
 			}
-			if (delay <= 0f)
-			{
-				obj.destroyQueued = true;
-			}
 			destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
@@ -599,7 +586,6 @@ namespace UnityEngine
 			{
 				return;
 			}
-			go.destroyQueued = true;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!(c is Transform))
@@ -626,7 +612,6 @@ namespace UnityEngine
 			{
 				return;
 			}
-			c.destroyQueued = true;
 			if (c is Behaviour b)
 			{
 				if (b.onEnableSent)
@@ -791,11 +776,6 @@ namespace UnityEngine
 		}
 	}
 
-	internal interface ICloneableAsset
-	{
-		Object CloneAsset();
-	}
-
 	public static class Time
 	{
 		internal const float FrameSeconds = 1f / 60f;
@@ -806,8 +786,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float time { get { return inFixedStep ? fixedTime : frameTime; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
-		public static float realtimeSinceStartup { get { return Engine.frameCount * FrameSeconds; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 
 		internal static void Reset()
 		{
@@ -894,6 +872,5 @@ namespace UnityEngine
 			Write(e.GetType().Name + ": " + e.Message + " " + where);
 		}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 }

@@ -121,7 +121,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
 		static KeyCode Button(string name)
 		{
@@ -135,7 +134,6 @@ namespace UnityEngine
 			throw new ArgumentException("Input Button " + name + " is not setup.");
 		}
 
-		public static bool GetButton(string buttonName) { return GetKey(Button(buttonName)); }
 		public static bool GetButtonDown(string buttonName) { return GetKeyDown(Button(buttonName)); }
 		public static bool GetButtonUp(string buttonName) { return GetKeyUp(Button(buttonName)); }
 
@@ -165,7 +163,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, GUIStyle> styles = new Dictionary<string, GUIStyle>();
 		public GUIStyle label { get { return GetStyle("label"); } }
-		public GUIStyle button { get { return GetStyle("button"); } }
 
 		public GUIStyle GetStyle(string styleName)
 		{
@@ -194,7 +191,6 @@ namespace UnityEngine
 		public static GUISkin skin { get { return currentSkin ?? defaultSkin; } set { currentSkin = value; } }
 		public static Color color = Color.white;
 		public static Color contentColor = Color.white;
-		public static Color backgroundColor = Color.white;
 		public static bool enabled = true;
 
 		internal static void Reset()
@@ -208,7 +204,7 @@ namespace UnityEngine
 		{
 			pass = new List<string>();
 			currentSkin = null;
-			color = contentColor = backgroundColor = Color.white;
+			color = contentColor = Color.white;
 			enabled = true;
 		}
 
@@ -251,7 +247,6 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Record("Label", text); }
 		public static void Box(Rect position, string text) { Record("Box", text); }
-		public static bool Button(Rect position, string text) { return Clicked("Button", text); }
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
 		{
@@ -271,7 +266,6 @@ namespace UnityEngine
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Record("Label", text); }
-		public static void Box(string text, params GUILayoutOption[] options) { GUI.Record("Box", text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked("Button", text); }
 
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
@@ -281,7 +275,6 @@ namespace UnityEngine
 
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Edited("TextField", text, -1); }
 		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Edited("TextField", text, maxLength); }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Edited("TextArea", text, -1); }
 		public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Edited("TextArea", text, maxLength); }
 
 		public static void Space(float pixels) { }

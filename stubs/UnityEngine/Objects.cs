@@ -16,12 +16,9 @@ namespace UnityEngine
 	{
 		/// <summary>Set once Destroy has taken effect; a destroyed object compares equal to null.</summary>
 		internal bool destroyed;
-		internal bool destroyQueued;
 		string objectName;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-
-		public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
@@ -33,7 +30,7 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return o == null ? IsNull(this) : ReferenceEquals(this, o); }
-		public override int GetHashCode() { return GetInstanceID(); }
+		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
@@ -41,7 +38,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -148,18 +144,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponents<T>() where T : class
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components)
-			{
-				if (c is T t && !c.destroyed)
-				{
-					list.Add(t);
-				}
-			}
-			return list.ToArray();
-		}
 
 		public T GetComponentInChildren<T>() where T : class { return GetComponentInChildren(typeof(T)) as T; }
 		public Component GetComponentInChildren(Type type)
@@ -188,7 +172,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		/// <summary>The first active object with this name.</summary>
 		public static GameObject Find(string name)
@@ -196,18 +179,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.objects)
 			{
 				if (go.name == name && go.activeInHierarchy)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.objects)
-			{
-				if (go.tagName == tag && go.activeInHierarchy)
 				{
 					return go;
 				}
@@ -228,7 +199,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
@@ -241,7 +211,6 @@ namespace UnityEngine
 		public Collider collider { get { return owner.collider; } }
 		public Light light { get { return owner.light; } }
 		public Camera camera { get { return owner.camera; } }
-		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
 
 		/// <summary>Called by the engine when the component is attached, before any message.</summary>
 		internal virtual void Attached() { }
@@ -302,13 +271,12 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelInvokes(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public enum Space { World, Self }
 
-	public sealed class Transform : Component, IEnumerable
+	public sealed class Transform : Component
 	{
 		internal Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -342,9 +310,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string path)
 		{
@@ -407,7 +372,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
@@ -415,8 +379,6 @@ namespace UnityEngine
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			rotation = relativeTo == Space.Self ? rotation * q : q * rotation;
 		}
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z, Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(xAngle, yAngle, zAngle, Space.Self); }
 		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(xAngle, yAngle, zAngle);

@@ -31,7 +31,6 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		[SerializeField] bool m_Enabled = true;
-		public bool isTrigger;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		internal bool Active { get { return m_Enabled && !destroyed && gameObject.activeInHierarchy; } }
@@ -287,7 +286,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		static bool Cast(Vector3 origin, Vector3 direction, float grow, float maxDistance, int layerMask, out RaycastHit hit)
@@ -362,7 +360,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
 	}
 
 	public class Rigidbody : Component
@@ -371,16 +368,11 @@ namespace UnityEngine
 		public Vector3 angularVelocity;
 		public float drag;
 		public float angularDrag = 0.05f;
-		public float mass = 1f;
-		public bool useGravity = true;
 		public bool isKinematic;
 		bool sleeping;
 		int slowSteps;
 
 		public bool IsSleeping() { return sleeping; }
-		public void Sleep() { sleeping = true; }
-		public void WakeUp() { sleeping = false; slowSteps = 0; }
-		public void AddForce(Vector3 force) { velocity += force / mass; WakeUp(); }
 
 		/// <summary>One fixed step: gravity, drag, motion; a body that stays slow falls asleep.</summary>
 		internal void Step(float dt)
@@ -389,10 +381,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			if (useGravity)
-			{
-				velocity += Physics.gravity * dt;
-			}
+			velocity += Physics.gravity * dt;
 			velocity *= Mathf.Max(0f, 1f - drag * dt);
 			angularVelocity *= Mathf.Max(0f, 1f - angularDrag * dt);
 			transform.position += velocity * dt;
