@@ -664,7 +664,8 @@ namespace UnityEngine
 			ProcessDestroys();
 			Application.loadedLevel = sceneNames.IndexOf(name);
 			Application.loadedLevelName = name;
-			List<GameObject> kept = new List<GameObject>(objects);
+			// The builder only adds objects, after the ones kept from the last scene.
+			int firstNew = objects.Count;
 			deferWake++;
 			try
 			{
@@ -674,9 +675,9 @@ namespace UnityEngine
 			{
 				deferWake--;
 			}
-			foreach (GameObject go in objects.ToArray())
+			foreach (GameObject go in objects.GetRange(firstNew, objects.Count - firstNew))
 			{
-				if (!kept.Contains(go) && go.transform.parentTransform == null)
+				if (go.transform.parentTransform == null)
 				{
 					WakeTree(go);
 				}
