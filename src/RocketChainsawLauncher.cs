@@ -40,7 +40,10 @@ public class RocketChainsawLauncher : Weapon
 	{
 		Sound.PlaySoundEffect(soundHolder.attackSounds, 0.4f, this.transform.position);
 		
-		ProjectileController.FirePlayerRocketChainsaw_Networked(launchPoint.position, owner.eyeCamera.transform.rotation, damage, rocketSpeed, rocketAOE);
+		if(owner.isLocal)
+		{
+			ProjectileController.FirePlayerRocketChainsaw_Networked(launchPoint.position, owner.eyeCamera.transform.rotation, damage, rocketSpeed, rocketAOE);
+		}
 		
 		weaponAnimation.Stop();
 		// Scales the clip so one playthrough lasts exactly reloadTime, e.g. a 1s clip with 2s

@@ -25,7 +25,10 @@ public class RocketLauncher : Weapon
 	{
 		Sound.PlaySoundEffect(soundHolder.attackSounds, 0.4f, this.transform.position);
 		
-		ProjectileController.FirePlayerRocket_Networked(launchPoint.position, owner.eyeCamera.transform.rotation, damage, rocketSpeed, rocketAOE);
+		if(owner.isLocal)
+		{
+			ProjectileController.FirePlayerRocket_Networked(launchPoint.position, owner.eyeCamera.transform.rotation, damage, rocketSpeed, rocketAOE);
+		}
 		
 		weaponAnimation.Stop();
 		// Stretches the clip so it ends as the cooldown ends.

@@ -187,4 +187,6 @@ public class Copy
 	[Replicable] public void SyncMonster(Guid hero, int state, UnityEngine.Vector3 position, UnityEngine.Vector3 movePosition) { Calls.Add("SyncMonster"); }
 	[Replicable] public void AddMessage(string sender, string text) { Calls.Add(sender + ": " + text); }
 	[Replicable] public void JoinNextMatchWhenCreated() { Calls.Add("JoinNextMatchWhenCreated"); }
+	[Replicable] public void FireRemotePlayerRocket(UnityEngine.Vector3 position, UnityEngine.Quaternion rotation, float damage, float speed, float aoe) { Calls.Add("FireRemotePlayerRocket"); }
+	[Replicable] public void FireRemotePlayerRocketChainsaw(UnityEngine.Vector3 position, UnityEngine.Quaternion rotation, float damage, float speed, float aoe) { Calls.Add("FireRemotePlayerRocketChainsaw"); }
 }

@@ -16,7 +16,7 @@ public class ReplicationTests : OnlineTest
 	readonly List<Copy> bobsReplicas = new List<Copy>();
 	INetworkFacade bob;
 	Match<MatchController> bobsMatch;
-	Copy bobsGameController, bobsHero, bobsStinq, bobsChat;
+	Copy bobsGameController, bobsHero, bobsStinq, bobsChat, bobsProjectiles;
 
 	void JoinBobsGame()
 	{
@@ -25,10 +25,12 @@ public class ReplicationTests : OnlineTest
 		bobsMatch.MemberRemoved += bobsMatch.Controller.RemoveMember;
 		bobsStinq = new Copy(EntityType.Stinq);
 		bobsChat = new Copy(EntityType.ChatController);
+		bobsProjectiles = new Copy(EntityType.ProjectileController);
 		bobsGameController = new Copy(EntityType.GameController);
 		bobsMatch.RegisterHostedEntity(bobsGameController, (uint)EntityType.GameController);
 		bobsMatch.RegisterHostedEntity(bobsChat, (uint)EntityType.ChatController);
 		bobsMatch.RegisterHostedEntity(bobsStinq, (uint)EntityType.Stinq);
+		bobsMatch.RegisterHostedEntity(bobsProjectiles, (uint)EntityType.ProjectileController);
 		bobsMatch.RegisterEntity(new Copy(EntityType.Player) { CharacterName = "Bob" }, (uint)EntityType.Player);
 		bobsHero = new Copy(EntityType.Hero) { GUID = Guid.NewGuid(), Position = new Badumna.DataTypes.Vector3(0, 0, 10) };
 		bobsMatch.RegisterEntity(bobsHero, (uint)EntityType.Hero);
@@ -75,13 +77,19 @@ public class ReplicationTests : OnlineTest
 		Play.Key(KeyCode.Mouse0);
 		Until(() => AlicesCopy(EntityType.Hero).Calls.Contains("FireWeapon"));
 		Assert.Equal(new[] { "SwitchWeapon RocketLauncher", "FireWeapon" }, AlicesCopy(EntityType.Hero).Calls);
+		Until(() => bobsProjectiles.Calls.Count > 0);
+		Assert.Equal(new[] { "FireRemotePlayerRocket" }, bobsProjectiles.Calls);
+		Assert.True(Assert.Single(All<Rocket>()).IsLocal);
 		alice.ChangeStinqTarget();
 		Until(() => AlicesCopy(EntityType.Hero).Calls.Contains("SetTarget"));
 		bobsMatch.CallMethodOnReplicas(bobsHero.SetTarget, new Badumna.DataTypes.Vector3(1, 2, 3));
 		Until(() => HeroController.instance.stinqTarget.position == new UnityEngine.Vector3(1, 2, 3));
 		bobsMatch.CallMethodOnReplicas(bobsHero.SwitchWeapon, WeaponType.RocketChainsawLauncher);
 		bobsMatch.CallMethodOnReplicas(bobsHero.FireWeapon);
-		Until(() => bob.currentWeapon.Type == WeaponType.RocketChainsawLauncher && bob.currentWeapon.reloadTimeLeft > 0);
+		bobsMatch.CallMethodOnReplicas<UnityEngine.Vector3, Quaternion, float, float, float>(bobsProjectiles.FireRemotePlayerRocketChainsaw, bob.transform.position, Quaternion.identity, 20, 40, 5);
+		Until(() => bob.currentWeapon.Type == WeaponType.RocketChainsawLauncher && bob.currentWeapon.reloadTimeLeft > 0 && All<RocketChainsaw>().Length > 0);
+		Assert.False(Assert.Single(All<RocketChainsaw>()).IsLocal);
+		Assert.Equal(new[] { "FireRemotePlayerRocket" }, bobsProjectiles.Calls);
 	}
 
 	[Fact]
