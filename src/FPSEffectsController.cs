@@ -14,7 +14,6 @@ public class FPSEffectsController : MonoBehaviour {
 		SimpleMath.SetupLookupTables();
 	}
 	
-
 	public static void RushParticles(bool on)
 	{
 		instance.rushParticles.emit = on;

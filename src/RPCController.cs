@@ -77,22 +77,4 @@ public static class RPCController
 		method(a1, a2);
 		CallMethodOnOthers(method, a1, a2);
 	}
-	
-	public static void CallMethodOnAll<T1, T2, T3>(Action<T1, T2, T3> method, T1 a1, T2 a2, T3 a3)
-	{
-		method(a1, a2, a3);
-		CallMethodOnOthers(method, a1, a2, a3);
-	}
-	
-	public static void CallMethodOnAll<T1, T2, T3, T4>(Action<T1, T2, T3, T4> method, T1 a1, T2 a2, T3 a3, T4 a4)
-	{
-		method(a1, a2, a3, a4);
-		CallMethodOnOthers(method, a1, a2, a3, a4);
-	}
-	
-	public static void CallMethodOnAll<T1, T2, T3, T4, T5>(Action<T1, T2, T3, T4, T5> method, T1 a1, T2 a2, T3 a3, T4 a4, T5 a5)
-	{
-		method(a1, a2, a3, a4, a5);
-		CallMethodOnOthers(method, a1, a2, a3, a4, a5);
-	}
 }

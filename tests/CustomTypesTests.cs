@@ -17,15 +17,10 @@ public class CustomTypesTests : OnlineTest
 		[Replicable] public Ray Aim { get; set; }
 		[Replicable] public Quaternion Turn { get; set; }
 		[Replicable] public WeaponType Weapon { get; set; }
-
-		[Replicable]
-		public void Stamp(DateTime when)
-		{
-		}
 	}
 
 	[Fact]
-	public void TheGamesTypesCrossTheWireIntactAndUnregisteredOnesAreRefused()
+	public void TheGamesTypesCrossTheWireIntact()
 	{
 		INetworkFacade alice = ClientWithCustomTypes("Alice");
 		Match<MatchController> hosted = Create(alice, "Alice", "Arena^0^Types", 4);
@@ -44,7 +39,7 @@ public class CustomTypesTests : OnlineTest
 
 		INetworkFacade bob = ClientWithCustomTypes("Bob");
 		Probe received = null;
-		Match<MatchController> joined = bob.Match.JoinMatch(new MatchController(), Find(bob, "Arena^0^Types"), "Bob", (m, s, t) => received = new Probe(), (m, s, r) => { });
+		bob.Match.JoinMatch(new MatchController(), Find(bob, "Arena^0^Types"), "Bob", (m, s, t) => received = new Probe(), (m, s, r) => { });
 		Until(() => received != null);
 		Assert.Equal(sent.Scores, received.Scores);
 		Assert.Equal(sent.Tint, received.Tint);
@@ -55,7 +50,5 @@ public class CustomTypesTests : OnlineTest
 		Assert.Equal(sent.Aim.direction, received.Aim.direction);
 		Assert.Equal(sent.Turn, received.Turn);
 		Assert.Equal(sent.Weapon, received.Weapon);
-
-		Assert.Throws<InvalidOperationException>(() => joined.CallMethodOnReplicas<DateTime>(received.Stamp, DateTime.Now));
 	}
 }

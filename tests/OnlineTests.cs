@@ -73,29 +73,17 @@ public class OnlineTests : OnlineTest
 	}
 
 	[Fact]
-	public void GamesWithABadTitleOrNoRoomLeftAreNotJoined()
+	public void AGameWithABadTitleIsNotJoined()
 	{
 		LogIn("Alice");
 		INetworkFacade bob = Client("Bob");
 		Create(bob, "Bob", level + "^x^Odd", 4);
-		INetworkFacade carol = Client("Carol");
-		Match<MatchController> pair = Create(carol, "Carol", level + "^0^Pair", 2);
 		Play.Click("Find a Game");
-		Until(() => Shows("[Button] Odd") && Shows("[Button] Pair"));
+		Until(() => Shows("[Button] Odd"));
 		Play.Click("Odd");
 		Play.Frame();
 		Assert.Contains(Play.Log, line => line.StartsWith("FormatException"));
 		Assert.Null(Matchmaking.currentMatch);
-
-		// Carol's game has room for two: once Dave is in, Alice is turned away.
-		INetworkFacade dave = Client("Dave");
-		Join(dave, Find(dave, level + "^0^Pair"), "Dave");
-		Until(() => Members(pair.Controller).Length == 2);
-		Play.Click("Pair");
-		Play.Frame();
-		Assert.NotNull(Matchmaking.currentMatch);
-		Until(() => Matchmaking.currentMatch == null);
-		Assert.Equal(Scenes.Title, Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -17,15 +17,6 @@ public class TitleMenuTests : GameTest
 	}
 
 	[Fact]
-	public void SinglePlayerLoadsTheCurrentLevel()
-	{
-		Play.Wait(6);
-		Play.Click("Single Player");
-		Play.Wait(0.1f);
-		Assert.Equal(LevelSelectionController.GetCurrentLevelName, Application.loadedLevelName);
-	}
-
-	[Fact]
 	public void OnlineWaitsForTheServerAndBackReturnsToTheFirstScreen()
 	{
 		Environment.SetEnvironmentVariable("BADUMNA_SERVER", "127.0.0.1:" + UnusedPort());

@@ -355,7 +355,6 @@ public class Match<T> : Match
 	public T Controller { get; }
 
 	// The call runs the method of that name on the host's (or member's) Controller.
-	public void CallMethodOnHost(Action method) => CallMember(HostId, method, method);
 	public void CallMethodOnHost<T1>(Action<T1> method, T1 a1) => CallMember(HostId, method, () => method(a1), a1);
 	public void CallMethodOnMember<T1>(MemberIdentity member, Action<T1> method, T1 a1) => CallMember(member == null ? -1 : member.Id, method, () => method(a1), a1);
 }

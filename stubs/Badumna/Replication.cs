@@ -6,23 +6,15 @@ using System.Reflection;
 
 namespace Badumna.Autoreplication;
 
-/// <summary>Records the RPC signatures the application declares.</summary>
+/// <summary>Takes the RPC signatures the application declares; the stand-in's remote calls need no list of them.</summary>
 public class RPCManager
 {
-	private readonly List<Type[]> signatures = new List<Type[]>();
-
-	public void RegisterRPCSignature<T1>() => Record(typeof(T1));
-	public void RegisterRPCSignature<T1, T2>() => Record(typeof(T1), typeof(T2));
-	public void RegisterRPCSignature<T1, T2, T3>() => Record(typeof(T1), typeof(T2), typeof(T3));
-	public void RegisterRPCSignature<T1, T2, T3, T4>() => Record(typeof(T1), typeof(T2), typeof(T3), typeof(T4));
-	public void RegisterRPCSignature<T1, T2, T3, T4, T5>() => Record(typeof(T1), typeof(T2), typeof(T3), typeof(T4), typeof(T5));
-	public void RegisterRPCSignature<T1, T2, T3, T4, T5, T6>() => Record(typeof(T1), typeof(T2), typeof(T3), typeof(T4), typeof(T5), typeof(T6));
-
-	private void Record(params Type[] types)
-	{
-		lock (signatures)
-			signatures.Add(types);
-	}
+	public void RegisterRPCSignature<T1>() { }
+	public void RegisterRPCSignature<T1, T2>() { }
+	public void RegisterRPCSignature<T1, T2, T3>() { }
+	public void RegisterRPCSignature<T1, T2, T3, T4>() { }
+	public void RegisterRPCSignature<T1, T2, T3, T4, T5>() { }
+	public void RegisterRPCSignature<T1, T2, T3, T4, T5, T6>() { }
 }
 
 /// <summary>A [Replicable] property; its getter and setter may be declared at different levels.</summary>

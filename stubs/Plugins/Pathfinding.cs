@@ -16,7 +16,6 @@ namespace Pathfinding
 		public bool walkable = true;
 		public int area;
 		public int tags;
-		public Vector3 position;
 		public readonly List<Node> connections = new List<Node>();
 
 		public void GetConnections(NodeDelegate callback)
@@ -232,13 +231,10 @@ public class AIFollow : MonoBehaviour
 	}
 }
 
-/// <summary>Local avoidance is not simulated: the controller only holds the velocity it is asked for.</summary>
+/// <summary>Local avoidance is not simulated, so StopMoving has nothing to stop.</summary>
 public class RVOController : MonoBehaviour
 {
-	public Vector3 desiredVelocity;
-
 	public void StopMoving()
 	{
-		desiredVelocity = Vector3.zero;
 	}
 }

@@ -15,15 +15,13 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		[SerializeField] int m_Width = 256, m_Height = 256;
-		public virtual int width { get { return m_Width; } set { m_Width = value; } }
+		[SerializeField] int m_Height = 256;
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 	}
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		internal RenderTexture() { }
+		public RenderTexture(int width, int height, int depth) { this.height = height; }
 	}
 
 	public static class Graphics
@@ -51,13 +49,12 @@ namespace UnityEngine
 			}
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { get { return GetColor("_Color"); } }
 
 		/// <summary>A blank placeholder texture of the material's name unless one was set.</summary>
 		public Texture mainTexture
 		{
 			get { return texture ?? (texture = (Texture)Resources.Art(typeof(Texture), name)); }
-			set { texture = value; }
 		}
 
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
@@ -167,13 +164,11 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
 	}
 
 	public class Projector : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public Material material;
 	}
 
 	public class TextMesh : Component
@@ -260,21 +255,19 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		internal readonly List<Transform> mixingTransforms = new List<Transform>();
 		internal bool enabled;
 		public string name;
 		public AnimationClip clip;
 		public float speed = 1f;
 		public float time;
-		public float weight;
 		public int layer;
 		public WrapMode wrapMode;
 
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } }
+		public float normalizedSpeed { set { speed = value * length; } }
 
-		public void AddMixingTransform(Transform mix) { mixingTransforms.Add(mix); }
+		public void AddMixingTransform(Transform mix) { }
 	}
 
 	/// <summary>Legacy animation: the states play in game time; Loop and PingPong keep playing, the
@@ -356,14 +349,13 @@ namespace UnityEngine
 				state.time = state.speed < 0f ? state.length : 0f;
 				state.enabled = true;
 			}
-			state.weight = 1f;
 			return true;
 		}
 
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
-		/// <summary>Plays the clip at that weight beside the others; weight 0 stops it.</summary>
+		/// <summary>Plays the clip beside the others; weight 0 stops it. Weights are not mixed.</summary>
 		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
@@ -377,7 +369,6 @@ namespace UnityEngine
 				state.time = 0f;
 			}
 			state.enabled = targetWeight > 0f;
-			state.weight = targetWeight;
 		}
 
 		public void Stop()
@@ -430,8 +421,6 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 velocity;
 		public float energy;
-		public float size;
-		public Color color;
 	}
 
 	/// <summary>Legacy particles: each lives for its energy in seconds, moving by its velocity; while
@@ -449,7 +438,7 @@ namespace UnityEngine
 
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
 		{
-			live.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, color = color });
+			live.Add(new Particle { position = pos, velocity = velocity, energy = energy });
 		}
 
 		void Emit(int count)

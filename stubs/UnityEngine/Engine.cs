@@ -93,7 +93,6 @@ namespace UnityEngine
 					bodies.Add(body);
 				}
 			}
-			c.Attached();
 			if (deferWake == 0 && !go.isAsset && c is Behaviour behaviour && go.activeInHierarchy)
 			{
 				Wake(behaviour);

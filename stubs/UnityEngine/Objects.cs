@@ -10,7 +10,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
 	public class Object
 	{
@@ -28,7 +27,6 @@ namespace UnityEngine
 			return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return o == null ? IsNull(this) : ReferenceEquals(this, o); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -76,8 +74,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -89,8 +85,7 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return transformComponent; } }
-		public GameObject gameObject { get { return this; } }
-		public string tag { get { return tagName; } set { tagName = value; } }
+		public string tag { set { tagName = value; } }
 		public bool CompareTag(string t) { return tagName == t; }
 
 		public bool activeSelf { get { return activeFlag; } }
@@ -102,7 +97,7 @@ namespace UnityEngine
 				return activeFlag && !isAsset && !destroyed && (p == null || p.gameObject.activeInHierarchy);
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -194,15 +189,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transformComponent; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public bool CompareTag(string t) { return owner.CompareTag(t); }
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
@@ -210,10 +202,6 @@ namespace UnityEngine
 		public Animation animation { get { return owner.animation; } }
 		public Collider collider { get { return owner.collider; } }
 		public Light light { get { return owner.light; } }
-		public Camera camera { get { return owner.camera; } }
-
-		/// <summary>Called by the engine when the component is attached, before any message.</summary>
-		internal virtual void Attached() { }
 	}
 
 	public class Behaviour : Component
@@ -354,9 +342,7 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -400,6 +386,5 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(direction, worldUp);
 			}
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 	}
 }

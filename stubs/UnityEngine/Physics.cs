@@ -13,8 +13,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.rigidbody; } }
 	}
 
 	public struct ContactPoint
@@ -30,10 +28,7 @@ namespace UnityEngine
 
 	public abstract class Collider : Component
 	{
-		[SerializeField] bool m_Enabled = true;
-
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		internal bool Active { get { return m_Enabled && !destroyed && gameObject.activeInHierarchy; } }
+		internal bool Active { get { return !destroyed && gameObject.activeInHierarchy; } }
 
 		public abstract Bounds bounds { get; }
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
