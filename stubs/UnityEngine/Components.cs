@@ -51,7 +51,7 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor("_Color"); } }
 
-		/// <summary>A blank placeholder texture of the material's name unless one was set.</summary>
+		/// <summary>A blank placeholder texture of the material's name.</summary>
 		public Texture mainTexture
 		{
 			get { return texture ?? (texture = (Texture)Resources.Art(typeof(Texture), name)); }
