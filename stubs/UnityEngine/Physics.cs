@@ -152,25 +152,8 @@ namespace UnityEngine
 		internal override float Distance(Vector3 point) { return Mathf.Max(0f, (point - WorldCenter).magnitude - WorldRadius); }
 	}
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-
-		internal Vector3 Half { get { return Vector3.Scale(size * 0.5f, AbsScale); } }
-
-		public override Bounds bounds { get { return BoxBounds(transform.TransformPoint(center), transform.rotation, Half); } }
-
-		internal override bool Intersect(Vector3 origin, Vector3 direction, float grow, out float distance, out Vector3 normal)
-		{
-			return BoxRay(transform.TransformPoint(center), transform.rotation, Half + Vector3.one * grow, origin, direction, out distance, out normal);
-		}
-
-		internal override float Distance(Vector3 point) { return BoxDistance(transform.TransformPoint(center), transform.rotation, Half, point); }
-	}
-
-	/// <summary>A mesh collider counts as its mesh's box.</summary>
-	public class MeshCollider : Collider
+	/// <summary>The box shape that BoxCollider and MeshCollider share; it is not a Unity type.</summary>
+	public abstract class BoxShapedCollider : Collider
 	{
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
@@ -185,6 +168,15 @@ namespace UnityEngine
 		}
 
 		internal override float Distance(Vector3 point) { return BoxDistance(transform.TransformPoint(center), transform.rotation, Half, point); }
+	}
+
+	public class BoxCollider : BoxShapedCollider
+	{
+	}
+
+	/// <summary>A mesh collider counts as its mesh's box.</summary>
+	public class MeshCollider : BoxShapedCollider
+	{
 	}
 
 	public class CapsuleCollider : Collider
