@@ -112,7 +112,7 @@ public class AssetInfo : MonoBehaviour
 {
     public GameObject Prefab { get; set; }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
         Debug.LogWarning(
             "Attempting to destory an object that is being tracked by the Asset Manager! \n Nothing bad will happen but the performance benefit is lost.");

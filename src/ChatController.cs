@@ -144,7 +144,7 @@ public class ChatController : MonoBehaviour
 			GUI.FocusControl(String.Empty);
 		}
 
-		typedMessage.Replace("\n", string.Empty);
+		typedMessage = typedMessage.Replace("\n", string.Empty);
 		GUI.contentColor = Color.white;
 		// Messages are drawn newest first.
 		for (int i = messages.Count - 1; i >= 0; i--)

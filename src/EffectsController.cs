@@ -71,8 +71,7 @@ public class EffectsController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Restarts every inactive light in the pool at the same spot, not just the first free one; if
-	/// all are active, no flash appears.
+	/// Restarts the first inactive light in the pool; if all are active, no flash appears.
 	/// </summary>
 	public static void CreateLightFlash(Vector3 pos, Color color)
 	{
@@ -81,6 +80,7 @@ public class EffectsController : MonoBehaviour {
 			if(!instance.fadeLights[i].gameObject.activeSelf)
 			{
 				instance.fadeLights[i].Restart(pos,color,0.1f);
+				return;
 			}
 		}
 	}
@@ -129,8 +129,7 @@ public class EffectsController : MonoBehaviour {
 
 	public static void CreateDisplacementBlob(Vector3 pos, float life, float startSize, float endSize, float delay)
 	{
-		// The blob is spawned at the prefab's own position, and pos is never applied.
-		GrowSprite blob = Instantiate(instance.displacementBlob) as GrowSprite;
+		GrowSprite blob = Instantiate(instance.displacementBlob, pos, Quaternion.identity) as GrowSprite;
 
 		blob.transform.LookAt(Camera.main.transform.position, Vector3.up);
 

@@ -95,11 +95,11 @@ public class Enemy : HostedEntity {
 	}
 	
 	private void CheckIfHost(){
-		if(rvoController != null){
+		if(aiFollow != null){
 			aiFollow.enabled = GameManager.IsHost;
 		}
 		
-		if(aiFollow != null){
+		if(rvoController != null){
 			rvoController.enabled = GameManager.IsHost;
 		}
 	}
@@ -124,13 +124,14 @@ public class Enemy : HostedEntity {
 	}
 	
 	public virtual bool TakeDamage(float damage, Vector3 knockBack){
+		bool wasAlive = health > 0;
 		health -= damage;
 		lastDamageAmount = (int)damage;
 		lastDamageDirection = knockBack;
 		RPCController.CallMethodOnOthers<float, Vector3>(TakeDamageRPC, damage, knockBack);
 		
 		// True only for the hit that first brings health to zero or below before Death has run.
-		if(health <= 0 && !Dead)
+		if(health <= 0 && wasAlive && !Dead)
 			return true;
 		return false;
 	}

@@ -34,7 +34,9 @@ public class Hero : LocalEntity {
 
     protected override void OnDestroy() {
         base.OnDestroy();
-        HeroController.instance.heroes.Remove(this);
+        if (HeroController.instance != null) {
+            HeroController.instance.heroes.Remove(this);
+        }
     }
 
     #region RPCs and Sync Vars

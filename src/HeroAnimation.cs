@@ -92,13 +92,12 @@ public class HeroAnimation : MonoBehaviour {
 		//wait untill we actually hit the ground.
 		//(but put a timeout in case we don't since they could be in a crevice).
 		float timer = 0.0f;
-		// The loop ends only on ground contact; the timer just repeats the warning every 10
-		// seconds.
+		// The loop ends on ground contact, or with a warning after 10 seconds.
 		while(!IsOnGround()){
 			timer += Time.deltaTime;
 			if(timer > 10.0f){
 				Debug.LogWarning("Something weid is a foot, hero still hasnt hit ground");
-				timer = 0.0f;
+				break;
 			}
 			yield return null;	
 		}

@@ -140,10 +140,12 @@ public class MainMenu : MonoBehaviour
 				GUILayout.Space(30);
 				if (GUILayout.Button("Confirm Name"))
 				{
-				// The result is not checked; the menu moves on to CreateOrJion whether or not
-				// login succeeded.
+				// A failed login stays on this screen, so the name can be confirmed again.
 				bool success = Network.LogIntoBadumna(playerName);
-				state = State.CreateOrJion;
+				if (success)
+				{
+					state = State.CreateOrJion;
+				}
 				}
 				break;
 			case State.CreateOrJion:

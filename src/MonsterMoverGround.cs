@@ -151,7 +151,7 @@ public class MonsterMoverGround : MonoBehaviour
 	{
 		// Starts at up and adds each hit normal, then divides by the hit count only. Flat ground
 		// with five hits gives (0,6,0)/5 = (0,1.2,0). The length is not 1; LookAt only uses the
-		// direction.
+		// direction. With no hit it stays up.
 		aveNormal = Vector3.up;
 		normalFoundCount = 0;
 		
@@ -198,7 +198,8 @@ public class MonsterMoverGround : MonoBehaviour
 			aveNormal += raycastHit.normal;
 			normalFoundCount++;
 		}
-		aveNormal /= normalFoundCount;
+		if(normalFoundCount > 0)
+			aveNormal /= normalFoundCount;
 	}
 	protected bool ClampDirectionToWall(Vector3 direction, ref Vector3 velocityT)
 	{

@@ -135,7 +135,7 @@ public class PlayerMover : MonoBehaviour
 				Time.timeScale = 0.1f;
 				// Fixed step shrinks with slow motion so physics keeps a similar number of steps
 				// per real second.
-				Time.fixedDeltaTime = 1f/200f;
+				Time.fixedDeltaTime = 1f/500f;
 			}
 			else
 			{

@@ -79,12 +79,13 @@ public class RocketChainsaw : Projectile
         {
 
 			// Damage ticks at most 15 times a second. Each tick deals full damage to every enemy
-			// within 1 unit, whether or not this copy is local.
+			// within 1 unit, only from the local copy; every copy shows the blood.
 			if(Time.time - lastDamageTime > (1f/15f))
 			{
 		        foreach(Collider collider in Physics.OverlapSphere(transform.position, 1, (int) MapController.EnemyLayer))
 				{
-					collider.gameObject.GetComponent<Enemy>().TakeDamage(damage, Vector3.zero);
+					if(IsLocal)
+						collider.gameObject.GetComponent<Enemy>().TakeDamage(damage, Vector3.zero);
 					// The timer resets only when an enemy is hit, so the next tick is ready as
 					// soon as one comes close.
 					lastDamageTime = Time.time;

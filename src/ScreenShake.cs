@@ -119,10 +119,13 @@ public class ScreenShake : MonoBehaviour {
 	/// </param>
 	public static void Shake(float m, float xM, float yM, Vector3 pos) {
 		if (instance != null) {
-			// Strength falls linearly to zero at 80 units, and becomes negative beyond that.
+			// Strength falls linearly to zero at 80 units; a shake from farther away is ignored,
+			// and the running one goes on.
 			float distEficacy = 1 - (instance.transform.position - pos).magnitude
 				/ 80;
-			// A negative result skips the active shake branch in LateUpdate.
+			if (distEficacy <= 0) {
+				return;
+			}
 			shakeM = m * distEficacy;
 			
 			sinXRate = (55 + Random.value * 33) * xM;

@@ -116,6 +116,9 @@ public class EffectTests : GameTest
 		Assert.True(sprite.color.a < 0.5f);
 		Play.Wait(0.2f);
 		Assert.True(ring == null);
+
+		EffectsController.CreateDisplacementBlob(new Vector3(4, 1, 2), 0.5f, 5, 35, 0.05f);
+		Assert.Equal(new Vector3(4, 1, 2), All<GrowSprite>().Single().transform.position);
 	}
 
 	[Fact]
@@ -153,6 +156,8 @@ public class EffectTests : GameTest
 	{
 		Transform eye = Player.localPlayer.hero.eyeCamera.transform;
 		ScreenShake.Shake(1, 1, 1, eye.position);
+		// A shake from beyond 80 units neither moves the view nor stops the running one.
+		ScreenShake.Shake(1, 1, 1, eye.position + Vector3.forward * 100);
 		Play.Wait(0.1f);
 		Assert.NotEqual(Vector3.zero, eye.localPosition);
 		Play.Wait(1);

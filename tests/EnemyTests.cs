@@ -26,6 +26,8 @@ public class EnemyTests : GameTest
 		SmashBar.instance.Value = 0.5f;
 		Assert.False(stinq.TakeDamage(4, Vector3.zero));
 		Assert.True(stinq.TakeDamage(8, Vector3.forward));
+		// Only the hit that killed it says so, though Death waits for the next Update.
+		Assert.False(stinq.TakeDamage(8, Vector3.forward));
 		Play.Frame();
 		Assert.False(stinq.gameObject.activeSelf);
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(Gib)));

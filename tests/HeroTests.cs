@@ -53,7 +53,7 @@ public class HeroTests : GameTest
 		Play.Key(KeyCode.F1);
 		Play.Wait(0.05f);
 		Assert.Equal(0.1f, Time.timeScale);
-		Assert.Equal(0.005f, Time.fixedDeltaTime);
+		Assert.Equal(0.002f, Time.fixedDeltaTime);
 		Play.Key(KeyCode.F1);
 		Play.Wait(0.05f);
 		Assert.Equal(1f, Time.timeScale);

@@ -88,7 +88,12 @@ public class ReplicationTests : OnlineTest
 		bobsMatch.CallMethodOnReplicas(bobsHero.FireWeapon);
 		bobsMatch.CallMethodOnReplicas<UnityEngine.Vector3, Quaternion, float, float, float>(bobsProjectiles.FireRemotePlayerRocketChainsaw, bob.transform.position, Quaternion.identity, 20, 40, 5);
 		Until(() => bob.currentWeapon.Type == WeaponType.RocketChainsawLauncher && bob.currentWeapon.reloadTimeLeft > 0 && All<RocketChainsaw>().Length > 0);
-		Assert.False(Assert.Single(All<RocketChainsaw>()).IsLocal);
+		RocketChainsaw remote = Assert.Single(All<RocketChainsaw>());
+		Assert.False(remote.IsLocal);
+		// Only the shooter's copy hurts the enemies it passes.
+		Stinq stinq = Hold((Stinq)WaveController.Instance.enemies[0], remote.transform.position + remote.transform.forward * 2);
+		Play.Wait(0.2f);
+		Assert.Equal(10, stinq.health);
 		Assert.Equal(new[] { "FireRemotePlayerRocket" }, bobsProjectiles.Calls);
 	}
 
