@@ -91,7 +91,7 @@ public class ReplicationTests : OnlineTest
 		RocketChainsaw remote = Assert.Single(All<RocketChainsaw>());
 		Assert.False(remote.IsLocal);
 		// Only the shooter's copy hurts the enemies it passes.
-		Stinq stinq = Hold((Stinq)WaveController.Instance.enemies[0], remote.transform.position + remote.transform.forward * 2);
+		Stinq stinq = Hold(Enemies<Stinq>()[0], remote.transform.position + remote.transform.forward * 2);
 		Play.Wait(0.2f);
 		Assert.Equal(10, stinq.health);
 		Assert.Equal(new[] { "FireRemotePlayerRocket" }, bobsProjectiles.Calls);
