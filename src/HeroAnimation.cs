@@ -126,7 +126,7 @@ public class HeroAnimation : MonoBehaviour {
 		while( state == State.Alive ){
 			
 			// E.g. 0.1 units per step gives a clip speed of 0.65.
-			float runSpeed = inferredVelocity.magnitude * 6.5f;// [@ hardcode-constant, affects animation moving speed];
+			float runSpeed = inferredVelocity.magnitude * 6.5f; // affects animation moving speed
 			
 			if( IsOnGround() )
 			{
