@@ -230,7 +230,7 @@ public class EffectsController : MonoBehaviour {
 	}
 
 	
-	protected void CreateHit(Ray ray, RaycastHit hit, bool displacemnet)
+	protected void CreateHit(Ray ray, RaycastHit hit, bool displacement)
 	{
 		SimpleDecalSystem.AddDecal(hit, DecalType.GlowHole);
 
@@ -238,7 +238,7 @@ public class EffectsController : MonoBehaviour {
 		// usually near the bottom.
 		float scaleM = 0.4f + UnityEngine.Random.value * UnityEngine.Random.value * 2;
 		CreateSparks(hit.point, hit.normal*16*scaleM + Vector3.up * 4*scaleM, 12 * scaleM, 20);
-		if(displacemnet) CreateDisplacementRing(hit.point, 0.4f, 2, 20, 0.15f);
+		if(displacement) CreateDisplacementRing(hit.point, 0.4f, 2, 20, 0.15f);
 		CreateShroomPuff(hit, 1f, 1.5f, Color.yellow);
 	}
 
@@ -306,7 +306,7 @@ public class EffectsController : MonoBehaviour {
 		}
 	}
 
-	public static void CreateShockWaveRing(Vector3 pos, float radius, int count, float delay, float verticleOffset, float colorFadeOffset)
+	public static void CreateShockWaveRing(Vector3 pos, float radius, int count, float delay, float verticalOffset, float colorFadeOffset)
 	{
 		// Rebuilt here as well, so this can run before any controller's Awake.
 		SimpleMath.SetupLookupTables();
@@ -316,7 +316,7 @@ public class EffectsController : MonoBehaviour {
 		for(int i=0;i<count;i++)
 		{
 			Vector2 offset = SimpleMath.Point2OnCircle(randomCenter + Mathf.PI*2f/count*i, radius);
-			Vector3 offset3 = new Vector3(offset.x, verticleOffset,offset.y);
+			Vector3 offset3 = new Vector3(offset.x, verticalOffset,offset.y);
 			
 			PuffWave wisp = Instantiate(instance.shockPuffPrefab, pos + offset3, Quaternion.identity) as PuffWave;
 			// Points each puff outward from the center, in the direction of its offset.

@@ -4,7 +4,7 @@ public class ExplosionSmoke : MonoBehaviour {
 
 	protected UnityEngine.Vector3 velocity;
 	protected Vector3 originalVelocity;
-	protected EffectsController effectsCotroller;
+	protected EffectsController effectsController;
 	protected float counter;
 	protected float t = 0.033f;
 	
@@ -18,7 +18,7 @@ public class ExplosionSmoke : MonoBehaviour {
 
 	void Awake()
 	{
-		effectsCotroller = EffectsController.GetInstance();
+		effectsController = EffectsController.GetInstance();
 		velocity = new Vector3(0,1,0) * 3f;
 	}
 

@@ -4,7 +4,7 @@ public class FirePlume : MonoBehaviour {
 
 	protected UnityEngine.Vector3 velocity;
 	protected UnityEngine.Vector3 originalVelocity;
-	protected EffectsController effectsCotroller;
+	protected EffectsController effectsController;
 	protected float t = 0.033f;
 	protected float life = 1f;
 
@@ -13,7 +13,7 @@ public class FirePlume : MonoBehaviour {
 	
 	void Awake()
 	{
-		effectsCotroller = EffectsController.GetInstance();
+		effectsController = EffectsController.GetInstance();
 		// Each plume lives 50 to 70 percent of maxLife, so p in RunParticle starts below 1.
 		life = maxLife * (0.5f + UnityEngine.Random.value * 0.2f);
 	}

@@ -5,21 +5,21 @@ using UnityEngine;
 /// emission.
 /// </summary>
 public class MoreParticles : MonoBehaviour {
-	private ParticleEmitter pEmmitter;
+	private ParticleEmitter pEmitter;
 
 	// Use this for initialization
 	void Start () {
-		pEmmitter = GetComponent<ParticleEmitter>();
+		pEmitter = GetComponent<ParticleEmitter>();
 		// Emission starts near zero and ramps up in Update.
-		pEmmitter.minEmission = pEmmitter.maxEmission = 0.1f;
+		pEmitter.minEmission = pEmitter.maxEmission = 0.1f;
 	}
 	
 	// Update is called once per frame
 	void Update () {
 		// Each second min rises by 1 and max by 2, until min reaches 180 after about 3 minutes.
-		if (pEmmitter.minEmission < 180) {
-			pEmmitter.minEmission += Time.deltaTime * 1f;
-			pEmmitter.maxEmission += Time.deltaTime * 2f;
+		if (pEmitter.minEmission < 180) {
+			pEmitter.minEmission += Time.deltaTime * 1f;
+			pEmitter.maxEmission += Time.deltaTime * 2f;
 		}
 	}
 }

@@ -778,10 +778,10 @@ public class PlayerMover : MonoBehaviour
 			FireTertiaryPressed();
 		}
 		
-		FaceMousPoint();
+		FaceMousePoint();
 	}
 	
-	protected void FaceMousPoint()
+	protected void FaceMousePoint()
 	{
 	}
 }

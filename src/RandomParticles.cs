@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class RandomParticles : MonoBehaviour {
-	private ParticleEmitter pEmmitter;
+	private ParticleEmitter pEmitter;
 
 	/// <summary>
 	/// The last started instance; StrobeParticles needs one to exist.
@@ -10,7 +10,7 @@ public class RandomParticles : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		pEmmitter = GetComponent<ParticleEmitter>();
+		pEmitter = GetComponent<ParticleEmitter>();
 		instance = this;
 	}
 
@@ -18,13 +18,13 @@ public class RandomParticles : MonoBehaviour {
 	/// Scatters every live particle over a 108 by 108 area, 0.2 to 12.2 units high.
 	/// </summary>
 	public static void StrobeParticles() {
-		Particle[] particles = instance.pEmmitter.particles;
+		Particle[] particles = instance.pEmitter.particles;
 		for (int i = 0; i < particles.Length; i ++) {
 			particles[i].position = new Vector3(-54 + Random.value * 108,
 				0.2f + Random.value * 12,
 				-54 + Random.value * 108);
 		}
-		instance.pEmmitter.particles = particles;
+		instance.pEmitter.particles = particles;
 	}
 
 	// Update is called once per frame

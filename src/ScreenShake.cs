@@ -46,7 +46,7 @@ public class ScreenShake : MonoBehaviour {
 	/// <summary>
 	/// The head bob counter.
 	/// </summary>
-	protected static float headBobCouner;
+	protected static float headBobCounter;
 	/// <summary>
 	/// The head bob strength.
 	/// </summary>
@@ -73,7 +73,7 @@ public class ScreenShake : MonoBehaviour {
 		// The bob counter is reset only when bob was off, so turning it on again restarts the
 		// phase.
 		if (!headBobOn) {
-			headBobCouner = 0;
+			headBobCounter = 0;
 		}
 		headBobSpeed = speed;
 		headBobOn = on;
@@ -121,12 +121,12 @@ public class ScreenShake : MonoBehaviour {
 		if (instance != null) {
 			// Strength falls linearly to zero at 80 units; a shake from farther away is ignored,
 			// and the running one goes on.
-			float distEficacy = 1 - (instance.transform.position - pos).magnitude
+			float distEfficacy = 1 - (instance.transform.position - pos).magnitude
 				/ 80;
-			if (distEficacy <= 0) {
+			if (distEfficacy <= 0) {
 				return;
 			}
-			shakeM = m * distEficacy;
+			shakeM = m * distEfficacy;
 			
 			sinXRate = (55 + Random.value * 33) * xM;
 			sinYRate = (55 + Random.value * 33) * yM;
@@ -160,8 +160,8 @@ public class ScreenShake : MonoBehaviour {
 		float dt = Mathf.Clamp(Time.deltaTime, 0, 0.0334f);
 		headBobM = Mathf.Lerp(headBobM, headBobOn ? 1 : 0,
 			Time.deltaTime * 6);
-		headBobCouner += Time.deltaTime * headBobSpeed;
-		float headBobAdd = SimpleMath.Sin(headBobCouner) * headBobM;
+		headBobCounter += Time.deltaTime * headBobSpeed;
+		float headBobAdd = SimpleMath.Sin(headBobCounter) * headBobM;
 
 		sinXCounter += sinXRate * dt;
 		sinYCounter += sinYRate * dt;

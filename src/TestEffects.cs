@@ -34,12 +34,12 @@ public class TestEffects : MonoBehaviour {
 
 
 	
-	protected void CreateHit(Ray ray, RaycastHit hit, bool displacemnet){
+	protected void CreateHit(Ray ray, RaycastHit hit, bool displacement){
 		SimpleDecalSystem.AddDecal(hit, DecalType.GlowHole);
 		
 		float scale = 0.4f+Random.value*Random.value * 2f;
 		EffectsController.CreateSparks(hit.point, hit.normal * 3f * scale + Vector3.up * 2f * scale, 3f * scale, 20);
-		if(displacemnet)
+		if(displacement)
 			EffectsController.CreateDisplacementRing(hit.point, 0.4f,2f,20f, 0.15f);
 
 		EffectsController.CreateShroomPuff(hit, 1f,0f, Color.yellow);
