@@ -366,8 +366,8 @@ public class CrapoDemon : Enemy {
 				float dist = Vector3.Distance(nearest, transform.position);
 				// Damage falls off linearly from the closest point of each collider: at half the
 				// radius the factor is 0.5, giving 20 damage.
-				float damage = 1-(Mathf.Clamp01(dist / explosionRadius));
-				coll.gameObject.GetComponent<Enemy>().TakeDamage(damage*40, ((coll.transform.position-transform.position).normalized + Vector3.up) * 10*damage);
+				float falloff = 1-(Mathf.Clamp01(dist / explosionRadius));
+				coll.gameObject.GetComponent<Enemy>().TakeDamage(falloff*40, ((coll.transform.position-transform.position).normalized + Vector3.up) * 10*falloff);
 			}
 		}
 	}

@@ -137,11 +137,11 @@ public class HeroAnimation : MonoBehaviour {
 				pelvisDirection.Normalize();
 				if( pelvisDirection != Vector3.zero )
 				{
-					float direction = Vector3.Dot( pelvisDirection, transform.forward );
+					float forwardDot = Vector3.Dot( pelvisDirection, transform.forward );
 			            
 					// When moving against facing, the pelvis is flipped to face forward and the
 					// negative speed selects run_backward.
-					if( direction < -0.05 )
+					if( forwardDot < -0.05 )
 					{
 				        pelvisDirection = - pelvisDirection;
 				        runSpeed = - runSpeed;

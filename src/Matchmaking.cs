@@ -133,22 +133,22 @@ public class Matchmaking: MonoBehaviour
 		currentMatchID = int.Parse(matchTitle.Split('^')[1]);
 		 matchName = matchTitle.Split('^')[2];
 	}
-    public IEnumerator CreateMatch(string matchTitle)
+    public IEnumerator CreateMatch(string nameOfMatch)
     {
-		string nameOfMatch =  LevelSelectionController.GetCurrentLevelName + "^" + currentMatchID + "^" + matchTitle;
+		string matchTitle =  LevelSelectionController.GetCurrentLevelName + "^" + currentMatchID + "^" + nameOfMatch;
 		
-		print("CreateMatch " + nameOfMatch);
+		print("CreateMatch " + matchTitle);
 
 		// Waits until the previous match has terminated before creating another.
 		while(currentMatch != null)
     		yield return null;
 
-    	ExtractLevelNameAndMatchName(nameOfMatch);	
+    	ExtractLevelNameAndMatchName(matchTitle);	
 		print("JoinMatch " + levelToLoadOnConnect + " - " + matchName );
 		loadLevelOnConnect = true;
 		MatchmakingCriteria criteria = new MatchmakingCriteria();
         criteria.PlayerGroup = 0;
-        criteria.MatchName = nameOfMatch ;
+        criteria.MatchName = matchTitle ;
         
         print(" GameManager.PlayerName " +GameManager.PlayerName) ;
         controller = new MatchController();

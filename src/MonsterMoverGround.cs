@@ -271,18 +271,18 @@ public class MonsterMoverGround : MonoBehaviour
 	protected void ClampToGround(ref Vector3 velocityT)
 	{
 		// Feet level: pivot minus half the height.
-		float velHeight = transform.position.y - height/2;
+		float feetHeight = transform.position.y - height/2;
 	
-		float heightAboveGround = velHeight + velocityT.y - groundHeight;
+		float heightAboveGround = feetHeight + velocityT.y - groundHeight;
 		
 		if(heightAboveGround > 0)
 		{
 			// Snaps down onto the ground only when descending and already within half this frame's
 			// travel of it, so slopes stay glued. At speed 10 and t = 0.033 that is 0.165.
 			// Otherwise the monster is airborne.
-			if(velocityT.y <= 0 && velocityT.y > -70f && (velHeight - groundHeight < (velocityMagnitude*t)*.5f))
+			if(velocityT.y <= 0 && velocityT.y > -70f && (feetHeight - groundHeight < (velocityMagnitude*t)*.5f))
 			{
-				velocityT.y = groundHeight - velHeight;
+				velocityT.y = groundHeight - feetHeight;
 				
 				if(!touchingGround)
 					Land();
@@ -295,7 +295,7 @@ public class MonsterMoverGround : MonoBehaviour
 		else if(heightAboveGround < 0)
 		{
 			// Below ground: lift to the surface and drop vertical speed.
-			velocityT.y = groundHeight - velHeight;
+			velocityT.y = groundHeight - feetHeight;
 			velocity.y = 0;
 			
 			if(!touchingGround)

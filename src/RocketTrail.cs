@@ -36,10 +36,10 @@ public class RocketTrail : MonoBehaviour {
 	void LateUpdate () {
 		if (delay <= 0) {
 			Vector3 dist = transform.position - lastPos;
-			float speed = dist.magnitude;
+			float distance = dist.magnitude;
 			
 			// One smoke ball for each 0.25 units travelled. For example, 1 unit gives 4 balls.
-			int more = (int) (speed / 0.25f);
+			int more = (int) (distance / 0.25f);
 			// At most 400 balls are made per frame.
 			int maximum = 400;
 			Vector3 pos = lastPos;

@@ -6,7 +6,7 @@ public class Timer : MonoBehaviour {
 
     private string textTime;
 
-    private float timerDuration;
+    private float endTime;
     private bool startTimer;
 
     private EndTimerHandler endMatchDelegate;
@@ -16,7 +16,7 @@ public class Timer : MonoBehaviour {
         this.endMatchDelegate = endMatchDelegate;
         startTimer = true;
         // The countdown always runs 20 seconds from the moment it starts.
-        timerDuration = Time.time + 20;
+        endTime = Time.time + 20;
     }
 
     void OnGUI()
@@ -31,7 +31,7 @@ public class Timer : MonoBehaviour {
         
         
 
-        float timer = timerDuration - Time.time;
+        float timer = endTime - Time.time;
 
         if (timer > 0)
         {

@@ -16,7 +16,7 @@ public class ValueBar : MonoBehaviour {
 	protected float gainDelay;
 	public bool flashWhenLow;
 
-	protected Color valueSpriteColor;
+	protected Color edgeSpriteColor;
 	protected int flashCount;
 	protected float flashCounter;
 	
@@ -122,7 +122,7 @@ public class ValueBar : MonoBehaviour {
 			Debug.LogError("CANNOT SET UI !!");
 		}
 		// The edge sprite's starting colour is what flashing restores to.
-		valueSpriteColor = backgroundEdgeSprite.color;
+		edgeSpriteColor = backgroundEdgeSprite.color;
 	}
 
 	protected void SetSprites()
@@ -183,7 +183,7 @@ public class ValueBar : MonoBehaviour {
 					flashCount++;
 					if (flashCount % 2 == 0)
 					{
-						backgroundEdgeSprite.SetColor(valueSpriteColor);
+						backgroundEdgeSprite.SetColor(edgeSpriteColor);
 					}
 					else
 					{
@@ -193,7 +193,7 @@ public class ValueBar : MonoBehaviour {
 			}
 			else
 			{
-				backgroundEdgeSprite.SetColor(valueSpriteColor);
+				backgroundEdgeSprite.SetColor(edgeSpriteColor);
 			}
 		}
 	}
