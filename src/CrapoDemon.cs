@@ -134,7 +134,7 @@ public class CrapoDemon : Enemy {
 		Ray ray = new Ray(transform.position, velocity);
 		// Cast distance is this frame's travel, so terrain is caught before the position step
 		// below moves into it.
-		if(Physics.SphereCast(ray, GetComponent<SphereCollider>().radius-0.4f, (velocity * Time.deltaTime).magnitude, (int)MapController.TerrainLayer)){
+		if(Physics.SphereCast(ray, GetComponent<SphereCollider>().radius-0.4f, (velocity * Time.deltaTime).magnitude, MapController.TerrainLayer)){
 			if(state == State.Dying)
 				FinalDeath();
 			else
@@ -197,13 +197,13 @@ public class CrapoDemon : Enemy {
 					// the attack range around it.
 					for(int n = 0; n < 15; n++){
 						// Lifts the candidate to at least minimumHeight above terrain below it.
-						if(Physics.SphereCast(checkPos, GetComponent<SphereCollider>().radius, Vector3.down, out hit, minimumHeight, (int)MapController.TerrainLayer)){
+						if(Physics.SphereCast(checkPos, GetComponent<SphereCollider>().radius, Vector3.down, out hit, minimumHeight, MapController.TerrainLayer)){
 							checkPos.y = hit.point.y + minimumHeight;
 						}
 						
 						
 						// Only candidates with a clear sphere path from here count.
-						if(!Physics.SphereCast(transform.position, GetComponent<SphereCollider>().radius,checkPos - transform.position, out hit, Vector3.Distance(transform.position,checkPos),(int)MapController.TerrainLayer)){
+						if(!Physics.SphereCast(transform.position, GetComponent<SphereCollider>().radius,checkPos - transform.position, out hit, Vector3.Distance(transform.position,checkPos),MapController.TerrainLayer)){
 							
 							float tempDistance = Vector3.Distance(checkPos, transform.position);
 							
@@ -348,7 +348,7 @@ public class CrapoDemon : Enemy {
 		
 		RaycastHit hit;
 
-		if(Physics.Raycast(transform.position, Vector3.down, out hit, 7,(int)MapController.TerrainLayer)){
+		if(Physics.Raycast(transform.position, Vector3.down, out hit, 7,MapController.TerrainLayer)){
 			EffectsController.CreateShockWaveRing(hit.point, 4f,10,0,0,0);
 			EffectsController.CreateShockWaveRing(hit.point, 6f,15, 0.2f, -0.25f,0.30f);
 			EffectsController.CreateShockWaveRing(hit.point, 8f,20, 0.4f, -0.5f,0.6f);

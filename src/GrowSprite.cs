@@ -45,7 +45,7 @@ public class GrowSprite : MonoBehaviour {
 	}
 	
 	void Awake () {
-		sprite = (Sprite) GetComponent<Sprite>();
+		sprite = GetComponent<Sprite>();
 		maxLife = life;
 	}
 

@@ -265,7 +265,7 @@ public class PlayerMover : MonoBehaviour
 	{
 		groundHeight = -30f;
 		// Cast starts at head height so ground just above the feet is still found.
-		if(Physics.SphereCast(transform.position + Vector3.up * height, castRadius, Vector3.down, out raycastHit, 8000, (int)MapController.TerrainLayer))
+		if(Physics.SphereCast(transform.position + Vector3.up * height, castRadius, Vector3.down, out raycastHit, 8000, MapController.TerrainLayer))
 		{
 			if(raycastHit.point.y > groundHeight)
 			{

@@ -6,7 +6,7 @@ public class Rocket : Projectile
 	// Use this for initialization
 	void	Awake () 
 	{
-		hitLayer = (int)MapController.EnemyLayer | (int)MapController.TerrainLayer;
+		hitLayer = MapController.EnemyLayer | MapController.TerrainLayer;
 	}
 
 
@@ -41,7 +41,7 @@ public class Rocket : Projectile
 		// Only the locally fired copy damages enemies. Every copy can still knock the local hero.
 		if(IsLocal)
 		{
-			foreach(Collider collider in Physics.OverlapSphere(transform.position, radius, (int) MapController.EnemyLayer))
+			foreach(Collider collider in Physics.OverlapSphere(transform.position, radius, MapController.EnemyLayer))
 			{
 				if (collider.gameObject.GetComponent<Enemy>() != null)
 				{

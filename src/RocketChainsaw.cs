@@ -16,7 +16,7 @@ public class RocketChainsaw : Projectile
 	// Use this for initialization
 	void	Awake () 
 	{
-		hitLayer = (int)MapController.EnemyLayer | (int)MapController.TerrainLayer;
+		hitLayer = MapController.EnemyLayer | MapController.TerrainLayer;
 		// Registers with the launcher's shared list.
 		RocketChainsawLauncher.rocketChainsaws.Add(this);
 		// The sound starts silent and fades in through Update.
@@ -67,7 +67,7 @@ public class RocketChainsaw : Projectile
 		RaycastHit hit;
         // Only terrain stops the rocket. The ray covers just this frame's travel from the current
         // position.
-        if (Physics.Raycast(transform.position, transform.forward, out hit, speed * Time.deltaTime, (int) MapController.TerrainLayer))          
+        if (Physics.Raycast(transform.position, transform.forward, out hit, speed * Time.deltaTime, MapController.TerrainLayer))          
         {
             transform.position = hit.point;
             MakeEffects(hit);
@@ -82,7 +82,7 @@ public class RocketChainsaw : Projectile
 			// within 1 unit, only from the local copy; every copy shows the blood.
 			if(Time.time - lastDamageTime > (1f/15f))
 			{
-		        foreach(Collider collider in Physics.OverlapSphere(transform.position, 1, (int) MapController.EnemyLayer))
+		        foreach(Collider collider in Physics.OverlapSphere(transform.position, 1, MapController.EnemyLayer))
 				{
 					if(IsLocal)
 						collider.gameObject.GetComponent<Enemy>().TakeDamage(damage, Vector3.zero);
@@ -120,7 +120,7 @@ public class RocketChainsaw : Projectile
 		
 		if(IsLocal)
 		{
-			foreach(Collider collider in Physics.OverlapSphere(transform.position, radius, (int) MapController.EnemyLayer))
+			foreach(Collider collider in Physics.OverlapSphere(transform.position, radius, MapController.EnemyLayer))
 			{
 				if (collider.gameObject.GetComponent<Enemy>() != null)
 				{
