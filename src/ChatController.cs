@@ -199,7 +199,6 @@ public class ChatController : MonoBehaviour
 		}
 
 		GUI.color = new Color(1, 1, 1, 0.1f);
-		GUISkin currentSkin = GUI.skin;
 		// The chat occupies the middle two thirds of screen height, 300 px wide, at the left edge.
 		GUILayout.BeginArea(new Rect(0, UnityEngine.Screen.height / 6, 300, UnityEngine.Screen.height * 4 / 6));
 		ChatWindow(0);

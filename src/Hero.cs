@@ -186,13 +186,11 @@ public class Hero : LocalEntity {
                 piece.layer = LayerMask.NameToLayer("LocalPlayer");
             }
         } else {
-            MouseLook[] ml = GetComponentsInChildren<MouseLook>();
-            foreach (MouseLook l in ml) {
-                l.enabled = false;
+            foreach (MouseLook mouseLook in GetComponentsInChildren<MouseLook>()) {
+                mouseLook.enabled = false;
             }
             Destroy(gameObject.GetComponent<PlayerMover>());
-            AudioListener l2 = GetComponent<AudioListener>();
-            Destroy(l2);
+            Destroy(GetComponent<AudioListener>());
         }
     }
 

@@ -34,12 +34,9 @@ public class LoginScreen : MonoBehaviour {
         UserName = GUILayout.TextField(UserName, options);
         GUILayout.EndHorizontal();
 		
-		bool loginButtonPressed = false;
-        bool enterPressed = false;
+		bool loginButtonPressed = GUILayout.Button("Login");
 
-		loginButtonPressed = GUILayout.Button("Login");
-
-		enterPressed = (Event.current.type == EventType.KeyDown && Event.current.character == '\n');        
+		bool enterPressed = (Event.current.type == EventType.KeyDown && Event.current.character == '\n');        
         if (loginButtonPressed || enterPressed)
         {
 			DoLogin();

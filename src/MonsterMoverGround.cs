@@ -79,27 +79,25 @@ public class MonsterMoverGround : MonoBehaviour
 	{
 		if(rotateWithGround)
 		{
-			Vector3 velocityTest;
-			velocityTest = transform.position - lastPosition;
-			float velocityTestMag;
-			velocityTestMag = velocityTest.magnitude;
+			Vector3 frameMovement = transform.position - lastPosition;
+			float frameMovementMag = frameMovement.magnitude;
 			
 			// Thresholds are in units per second, scaled by frame time. Above 2 the heading blends
 			// fast (rate 7), between 0.5 and 2 slowly (rate 1). Below 0.5 only the up vector
 			// settles and the heading is kept.
-			if(velocityTestMag > .5f*t)
+			if(frameMovementMag > .5f*t)
 			{
-				if(velocityTestMag > 2*t)
+				if(frameMovementMag > 2*t)
 				{
 					normalLookVector = Vector3.Lerp (normalLookVector, aveNormal, t*7f);
 				
-					velocityLookVector = Vector3.Lerp(velocityLookVector, velocityTest, t*7f);
+					velocityLookVector = Vector3.Lerp(velocityLookVector, frameMovement, t*7f);
 				}
 				else
 				{
 					normalLookVector = Vector3.Lerp (normalLookVector, aveNormal, t*1f);
 				
-					velocityLookVector = Vector3.Lerp(velocityLookVector, velocityTest, t*1f);
+					velocityLookVector = Vector3.Lerp(velocityLookVector, frameMovement, t*1f);
 				}
 				
 				transform.LookAt(transform.position+velocityLookVector, normalLookVector);
@@ -114,7 +112,7 @@ public class MonsterMoverGround : MonoBehaviour
 			
 		}
 		
-		// Set before RunMovement, so next frame's velocityTest measures this frame's movement.
+		// Set before RunMovement, so next frame's frameMovement measures this frame's movement.
 		lastPosition = transform.position;
 	}
 	protected void RunMovement(float t)
